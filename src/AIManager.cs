@@ -388,7 +388,7 @@ public class AIManager : MonoBehaviour
         if (agent)
         {
             agent.type = type;
-            if (type.getUnitType() == AgentUnitType.Infantry)
+            if (type.getUnitType() == AIAgentUnitType.Grunt)
             {
                 // Range with ints excludes the upper bound, so infantry get AIWeaponType 0 or 1
                 // only.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalmeTec.GridSystem.Enum;
 using TalmeTec.Utils;
-using Unity.VisualScripting;
 using UnityEngine;
 
 namespace TalmeTec.GridSystem

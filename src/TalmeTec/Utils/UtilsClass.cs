@@ -5,7 +5,7 @@ namespace TalmeTec.Utils {
     /*
      * Utilities - Class
      * */
-    public class UtilsClass {
+    public static class UtilsClass {
 
         // Create Text in the World
         public static TextMesh CreateWorldText(Transform parent, string text, Vector3 localPosition, int fontSize, Color color, TextAnchor textAnchor, TextAlignment textAlignment, int sortingOrder = 0) {
@@ -26,7 +26,7 @@ namespace TalmeTec.Utils {
             return textMesh;
         }
 
-        public static float[,] ConvertVector2ToFloatArray(Vector2 vector)
+        public static float[,] ConvertVector2ToFloatArray(this Vector2 vector)
         {
             // Layout is [0, 0] = x and [0, 1] = y. This is the [1, 2] shape that
             // ConvertFloatArrayToVector2 requires.

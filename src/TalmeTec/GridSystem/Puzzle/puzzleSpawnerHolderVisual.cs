@@ -1,4 +1,3 @@
-using Common.Enum;
 using TalmeTec.GridSystem.Args;
 using TMPro;
 using UnityEngine;
