@@ -26,7 +26,8 @@ public class AudioManager : MonoBehaviour
 
     public static AudioManager Instance { get; private set; }
 
-    private float volume;
+    /** Full volume until a saved master volume replaces it */
+    private float volume = 1f;
 
     private void Awake()
     {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.InputSystem;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// Wraps the generated action assets and turns them into per-frame polled events and held-state
@@ -28,6 +29,9 @@ public class InputManager : MonoBehaviour
     private UIInputActions uiInputActions;
 
     private InputAction escAction;
+
+    /** Handlers added by registerInputActions, removed by unregisterInputActions */
+    private readonly List<(InputAction action, Action<InputAction.CallbackContext> performed, Action<InputAction.CallbackContext> canceled)> registeredHandlers = new();
 
     // Input Events
     public Action OnDashTriggered;
@@ -101,8 +105,7 @@ public class InputManager : MonoBehaviour
         uiInputActions.UI.Enable();
         escAction.Enable();
 
-        // Lambdas are added on every enable and never removed, so each enable adds another set of
-        // handlers.
+        // The handlers are removed again in OnDisable, so each enable holds one set.
         registerInputActions();
     }
 
@@ -164,27 +167,33 @@ public class InputManager : MonoBehaviour
 
     private void registerInputActions()
     {
-        movementAction.performed += context => moveInput = context.ReadValue<Vector2>();
-        // Cancel resets the value to zero so movement stops when the stick or keys are released.
-        movementAction.canceled += context => moveInput = Vector2.zero;
+        register(movementAction, context => moveInput = context.ReadValue<Vector2>(),
+            // Cancel resets the value to zero so movement stops when the stick or keys are released.
+            context => moveInput = Vector2.zero);
 
-        lookAction.performed += context => lookInput = context.ReadValue<Vector2>();
-        lookAction.canceled += context => lookInput = Vector2.zero;
+        register(lookAction, context => lookInput = context.ReadValue<Vector2>(), context => lookInput = Vector2.zero);
 
-        attack1Action.performed += context => OnAttackStarted[(int)AttackInput.One]?.Invoke();
-        attack1Action.canceled += context => OnAttackEnded[(int)AttackInput.One]?.Invoke();
+        register(attack1Action, context => OnAttackStarted[(int)AttackInput.One]?.Invoke(), context => OnAttackEnded[(int)AttackInput.One]?.Invoke());
+        register(attack2Action, context => OnAttackStarted[(int)AttackInput.Two]?.Invoke(), context => OnAttackEnded[(int)AttackInput.Two]?.Invoke());
+        register(attack3Action, context => OnAttackStarted[(int)AttackInput.Three]?.Invoke(), context => OnAttackEnded[(int)AttackInput.Three]?.Invoke());
+        register(attack4Action, context => OnAttackStarted[(int)AttackInput.Four]?.Invoke(), context => OnAttackEnded[(int)AttackInput.Four]?.Invoke());
+    }
 
-        attack2Action.performed += context => OnAttackStarted[(int)AttackInput.Two]?.Invoke();
-        attack2Action.canceled += context => OnAttackEnded[(int)AttackInput.Two]?.Invoke();
-
-        attack3Action.performed += context => OnAttackStarted[(int)AttackInput.Three]?.Invoke();
-        attack3Action.canceled += context => OnAttackEnded[(int)AttackInput.Three]?.Invoke();
-
-        attack4Action.performed += context => OnAttackStarted[(int)AttackInput.Four]?.Invoke();
-        attack4Action.canceled += context => OnAttackEnded[(int)AttackInput.Four]?.Invoke();
+    /** Adds the handlers to the action and keeps them so unregisterInputActions can remove them */
+    private void register(InputAction action, Action<InputAction.CallbackContext> performed, Action<InputAction.CallbackContext> canceled)
+    {
+        action.performed += performed;
+        action.canceled += canceled;
+        registeredHandlers.Add((action, performed, canceled));
     }
 
     private void unregisterInputActions()
     {
+        foreach (var (action, performed, canceled) in registeredHandlers)
+        {
+            action.performed -= performed;
+            action.canceled -= canceled;
+        }
+        registeredHandlers.Clear();
     }
 }

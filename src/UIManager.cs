@@ -41,6 +41,7 @@ public class UIManager : MonoBehaviour
         gameManager = GameManager.Instance;
         gameManager.OnTutorial += onTutorial;
         gameManager.OnGamePaused += onGamePaused;
+        gameManager.OnGameOver += onGameOver;
 
         SceneManager.sceneLoaded += onSceneLoaded;
         SceneManager.sceneUnloaded += onSceneUnloaded;
@@ -56,6 +57,7 @@ public class UIManager : MonoBehaviour
 
         gameManager.OnTutorial -= onTutorial;
         gameManager.OnGamePaused -= onGamePaused;
+        gameManager.OnGameOver -= onGameOver;
 
         if (currentAdditiveUI != AdditiveUI.None)
         {
@@ -68,7 +70,7 @@ public class UIManager : MonoBehaviour
         }
     }
 
-    public void onGameOver()
+    public void onGameOver(bool result)
     {
         // The delay runs on scaled time, so it stalls if timeScale is 0 when game over occurs.
         StartCoroutine(delayedChangeScene(AdditiveUI.EndGame, endGameDelay));
