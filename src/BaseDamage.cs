@@ -33,7 +33,9 @@ public abstract class BaseDamage : MonoBehaviour
 
         if (this.materials.Count > 0)
         {
-            this.originalColor = this.materials[0].color;
+            // A damage script already on the object may have tinted them: keep the colour it keeps.
+            BaseDamage first = GetComponent<BaseDamage>();
+            this.originalColor = first != this ? first.originalColor : this.materials[0].color;
         }
     }
 
