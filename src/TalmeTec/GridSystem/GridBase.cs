@@ -369,14 +369,12 @@ namespace TalmeTec.GridSystem
         }
 
         /// <summary>
-        /// Sets the color of the target cell GameObject based on its state.
+        /// Sets the color of the target cell GameObject to the given color.
         /// </summary>
         public virtual void SetTargetCellGameObjectColor(int x, int y, Color color)
         {
             if (!isGridValid(x, y)) return;
-            // The color argument is ignored; the color still comes from the state map.
-            _placedObjectsArray[x, y].GetComponent<Renderer>().material.color =
-                _gridStateToColorDict[GetTargetCellState(x, y)]; // Set the color based on the state
+            _placedObjectsArray[x, y].GetComponent<Renderer>().material.color = color;
         }
 
         /// <summary>

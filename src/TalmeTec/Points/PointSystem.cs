@@ -93,17 +93,16 @@ namespace TalmeTec.Points
         }
 
         /// <summary>
-        /// Negative amounts are not rejected here. Listeners are notified only when auto-save is
-        /// on.
+        /// Negative amounts are not rejected here.
         /// </summary>
         public void AddPoint(int point)
         {
             CheckIsSufficientPoint(point);
             _currentPoints += point;
+            OnPointsChangedEvent?.Invoke(_currentPoints);
             if (_isAutoSave)
             {
                 SavePointData();
-                OnPointsChangedEvent?.Invoke(_currentPoints);
             }
         }
 

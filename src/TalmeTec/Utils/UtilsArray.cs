@@ -26,7 +26,7 @@ namespace TalmeTec.Utils
                     // Each cell is a base-13 digit at index i * cols + j. Example: 2x2
                     // [[1,0],[0,1]] gives 1 * 13^0 + 1 * 13^3 = 1 + 2197 = 2198. Decoding only
                     // round-trips if every cell is 0 to 12 and the total fits in an int.
-                    hash += puzzleShape[i, j] * (int)Mathf.Pow(prime, i * cols + j);
+                    hash += puzzleShape[i, j] * (int)Math.Pow(prime, i * cols + j);
                 }
             }
 
@@ -47,7 +47,7 @@ namespace TalmeTec.Utils
                     int position = i * cols + j;
                     // Shift the wanted digit down, then strip higher digits. Example: 2198 at
                     // position 3 gives 2198 / 2197 = 1, then 1 % 13 = 1.
-                    int value = (hash / (int)Mathf.Pow(prime, position)) % prime;
+                    int value = (hash / (int)Math.Pow(prime, position)) % prime;
                     puzzleShape[i, j] = value;
                 }
             }
