@@ -259,7 +259,6 @@ public class MonsterMakerTests
         Assert.Null(Take(pool, "b", true));
 
         var creator = new GameObject("Creator").AddComponent<ObjectPoolCreator>();
-        creator.ObjectPoolsInstance = new();
         creator.CreateObjectPool();
         var made = Assert.Single(creator.ObjectPoolsInstance);
         creator.AddItemToPool(made, "c", 2, thing);
