@@ -251,7 +251,7 @@ public static class Scenes
         make("PointSystem").AddComponent<PointSystem>();
         make("InventorySystem").AddComponent<InventorySystem>();
 
-        GameObject cameraObject = make("Main Camera", null, new Vector3(0, 12, -20));
+        GameObject cameraObject = make("Main Camera", null, new Vector3(0, 4, -8));
         cameraObject.tag = "MainCamera";
         cameraObject.transform.rotation = Quaternion.Euler(20, 0, 0);
         cameraObject.AddComponent<Camera>();
@@ -267,6 +267,7 @@ public static class Scenes
         GameObject player = make("Player");
         player.layer = CHARACTER;
         player.AddComponent<SphereCollider>().center = new Vector3(0, 1, 0);
+        player.GetComponent<SphereCollider>().radius = 1;
         player.AddComponent<AudioSource>();
         player.AddComponent<NavMeshObstacle>();
         PlayerStats playerStats = player.AddComponent<PlayerStats>();
