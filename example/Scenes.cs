@@ -433,7 +433,7 @@ public static class Scenes
         ObjectPool piecePool = ui("PuzzleObjectPool", root).AddComponent<ObjectPool>();
 
         GameObject previewTile = prefab("PreviewTile", null, true);
-        previewTile.AddComponent<Image>();
+        previewTile.AddComponent<Image>().color = Color.clear;
         previewTile.AddComponent<puzzleBackgroundController>();
         GameObject piece = prefab("PuzzlePiece", null, true);
         prefab("PieceImage", piece.transform, true).AddComponent<Image>();

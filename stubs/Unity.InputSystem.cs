@@ -71,8 +71,8 @@ namespace UnityEngine.InputSystem
             {
                 s_controls[change.Key] = change.Value;
                 ProcessActions();
-                // The wheel is a delta, as in Unity: a notch lasts one frame.
-                if (change.Key == "<mouse>/scroll" && change.Value != Vector2.zero) s_queue.Add(new KeyValuePair<string, Vector2>(change.Key, Vector2.zero));
+                // The wheel and the mouse motion are deltas, as in Unity: a value lasts one frame.
+                if ((change.Key == "<mouse>/scroll" || change.Key == "<mouse>/delta") && change.Value != Vector2.zero) s_queue.Add(new KeyValuePair<string, Vector2>(change.Key, Vector2.zero));
             }
             // Also catches actions enabled since the last frame while their control was already actuated.
             ProcessActions();

@@ -29,7 +29,7 @@ public class AITests
     {
         Vector3 f = Player.forward, d = p - Player.position;
         float turn = Mathf.DeltaAngle(Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
-        Game.Run("value <Mouse>/delta " + (turn * 10).ToString(CultureInfo.InvariantCulture) + " 0", "wait 0.02", "value <Mouse>/delta 0 0");
+        Game.Run("value <Mouse>/delta " + (turn * 10).ToString(CultureInfo.InvariantCulture) + " 0", "wait 0.02");
     }
 
     static void Walk(float seconds) => Game.Run("press <Keyboard>/w", "wait " + seconds.ToString(CultureInfo.InvariantCulture), "release <Keyboard>/w");

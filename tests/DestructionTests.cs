@@ -186,8 +186,8 @@ public class DestructionTests
         Game.Run("press <Keyboard>/w", "wait 1", "release <Keyboard>/w", "wait 0.1");
         Assert.InRange(player.position.z, 4.5f, 5.5f);
 
-        Game.Run("value <Mouse>/delta 300 0", "wait 0.1", "value <Mouse>/delta 0 0", "wait 0.1");
-        Assert.NotEqual(0f, player.eulerAngles.y);
+        Game.Run("value <Mouse>/delta 300 0", "wait 0.1");
+        Assert.Equal(30f, player.eulerAngles.y, 3);
 
         Vector3 before = player.position;
         Game.Run("press <Keyboard>/w", "press <Keyboard>/space", "wait 0.24", "release <Keyboard>/w", "release <Keyboard>/space", "wait 0.1");
