@@ -167,7 +167,7 @@ namespace UnityEngine.InputSystem
 
         private static Vector2 EvaluateComposite(Binding binding)
         {
-            float up = 0f, down = 0f, left = 0f, right = 0f, positive = 0f, negative = 0f;
+            float up = 0f, down = 0f, left = 0f, right = 0f;
             foreach (var part in binding.parts)
             {
                 if (!InputSystem.IsActuated(InputSystem.ReadControl(part.Value))) continue;
@@ -177,14 +177,11 @@ namespace UnityEngine.InputSystem
                     case "down": down = 1f; break;
                     case "left": left = 1f; break;
                     case "right": right = 1f; break;
-                    case "positive": positive = 1f; break;
-                    case "negative": negative = 1f; break;
                 }
             }
             switch (binding.composite.ToLowerInvariant())
             {
                 case "2dvector":
-                case "dpad":
                     float x = right - left, y = up - down;
                     // Digital-normalized, as the package's default mode: a diagonal has length 1.
                     if (x != 0f && y != 0f)
@@ -193,9 +190,6 @@ namespace UnityEngine.InputSystem
                         y *= 0.70710678f;
                     }
                     return new Vector2(x, y);
-                case "1daxis":
-                case "axis":
-                    return new Vector2(positive - negative, 0f);
                 default:
                     return Vector2.zero;
             }
@@ -251,12 +245,7 @@ namespace UnityEngine.InputSystem
 
     public static class InputActionSetupExtensions
     {
-        public static void AddBinding(this InputAction action, string path)
-        {
-            action.bindings.Add(new InputAction.Binding { path = path });
-        }
-
-        /// <summary>A "2DVector" (parts Up, Down, Left, Right) or "1DAxis" (Positive, Negative) composite.</summary>
+        /// <summary>A "2DVector" composite, with parts Up, Down, Left and Right.</summary>
         public static CompositeSyntax AddCompositeBinding(this InputAction action, string composite)
         {
             var binding = new InputAction.Binding { composite = composite ?? "" };

@@ -27,7 +27,6 @@ namespace UnityEngine.AI
         public Vector3 velocity => _velocity;
 
         /// <summary>Ground distance left to the destination; 0 with no destination.</summary>
-        public float remainingDistance => _hasDestination ? GroundDistance(transform.position, _destination) : 0f;
 
         public bool SetDestination(Vector3 target)
         {
@@ -44,13 +43,6 @@ namespace UnityEngine.AI
             _hasDestination = false;
             _hasPath = false;
             _velocity = Vector3.zero;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            ResetPath();
-            transform.position = newPosition;
-            return true;
         }
 
         private void Arrive()

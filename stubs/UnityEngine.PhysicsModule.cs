@@ -16,7 +16,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => names[layer] ?? "";
         /// <summary>Names a layer, as the project's tag and layer settings do.</summary>
         public static void SetLayerName(int layer, string layerName) => names[layer] = layerName;
 
