@@ -19,7 +19,7 @@ public class DestructionTests
         return folder;
     }
 
-    private static AudioSource music => (AudioSource)typeof(UIAudioManager).GetField("currMusicAudio", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIAudioManager.Instance);
+    private static AudioSource music => UIAudioManager.Instance.GetComponents<AudioSource>()[1];
     private static AudioSource[] towerMusic => Game.FindAll<TowerBuilding>().Select(t => t.GetComponent<AudioSource>()).ToArray();
     private static Vignette vignette => Game.Find<Volume>().profile.components.OfType<Vignette>().Single();
     private static bool loaded(string scene) => Game.Named(scene.Replace("Scene", "Text").Replace("Pause", "Paused")) != null;
