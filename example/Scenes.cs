@@ -422,6 +422,7 @@ public static class Scenes
     {
         make("SaveLoadManager").AddComponent<SaveLoadManager>();
         InventorySystem inventory = make("InventorySystem").AddComponent<InventorySystem>();
+        set(inventory, "_setStartingInventory", true);
         set(inventory, "startingInventory", new[] { 1, 1, 1, 1, 1 });
         set(make("PointSystem").AddComponent<PointSystem>(), "_startingPoints", 100);
         ProgressivePointSystem progressive = make("ProgressivePointSystem").AddComponent<ProgressivePointSystem>();

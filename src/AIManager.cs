@@ -113,13 +113,17 @@ public class AIManager : MonoBehaviour
     private void OnDestroy()
     {
         // The loop removes from the front until the list is empty instead of iterating it.
-        // unregister changes the lists, and a foreach over a changing list throws.
-        foreach (KeyValuePair<AIAgentRegisterType, List<AIAgent>> entry in registeredAIAgents)
+        // unregister changes the lists, and a foreach over a changing list throws. A copy
+        // destroyed in Awake never ran Start and has no lists.
+        if (registeredAIAgents != null)
         {
-            while (registeredAIAgents[entry.Key].Count > 0)
+            foreach (KeyValuePair<AIAgentRegisterType, List<AIAgent>> entry in registeredAIAgents)
             {
-                AIAgent agent = registeredAIAgents[entry.Key][0];
-                unregister(agent);
+                while (registeredAIAgents[entry.Key].Count > 0)
+                {
+                    AIAgent agent = registeredAIAgents[entry.Key][0];
+                    unregister(agent);
+                }
             }
         }
         if (gameManager)

@@ -22,6 +22,15 @@ public abstract class DefaultBuilding : MonoBehaviour, IDamageableHitbox
     }
 
     /// <summary>
+    /// Registers the destroyed event again when re-enabled; the first time, Start does it.
+    /// </summary>
+    protected void OnEnable()
+    {
+        if (_destObj != null)
+            _destObj.DestroyedEvent += OnDestroyed;
+    }
+
+    /// <summary>
     /// Unregisters the destroyed event.
     /// </summary>
     protected void OnDisable()

@@ -80,8 +80,15 @@ public class GameManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        inputManager.OnEscTriggered -= onEscTriggered;
-        aiManager.OnAIDeath -= onEnemyDeath;
+        // A copy destroyed in Awake never ran Start, so it holds neither manager.
+        if (inputManager)
+        {
+            inputManager.OnEscTriggered -= onEscTriggered;
+        }
+        if (aiManager)
+        {
+            aiManager.OnAIDeath -= onEnemyDeath;
+        }
 
         if (playerStats)
         {

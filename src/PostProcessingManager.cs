@@ -55,15 +55,20 @@ public class PostProcessingManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        gameManager.playerStats.OnHealthChanged -= onHealthChanged;
-        gameManager.OnGamePaused -= onGamePaused;
+        // A copy destroyed in Awake never ran Start, so it holds no game manager.
+        if (gameManager)
+        {
+            gameManager.playerStats.OnHealthChanged -= onHealthChanged;
+            gameManager.OnGamePaused -= onGamePaused;
+        }
     }
 
     private void Update()
     {
         if (gameManager.isGameOver())
         {
-            vignette.active = false;
+            if (vignette != null)
+                vignette.active = false;
         }
         else
         {
@@ -96,6 +101,7 @@ public class PostProcessingManager : MonoBehaviour
     private void onGamePaused(bool enabled)
     {
         // The vignette is hidden while paused and comes back on resume.
-        vignette.active = !enabled;
+        if (vignette != null)
+            vignette.active = !enabled;
     }
 }

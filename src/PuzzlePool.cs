@@ -20,10 +20,6 @@ public class PuzzlePool : MonoBehaviour
 
     public static PuzzlePool Instance { get; private set; }
 
-    /// <summary>
-    /// A second instance destroys its own GameObject but still fills the pool, because
-    /// SetPuzzleDataToPool runs after the else branch.
-    /// </summary>
     private void Awake()
     {
         if (Instance == null)
@@ -33,6 +29,7 @@ public class PuzzlePool : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
         SetPuzzleDataToPool();
     }

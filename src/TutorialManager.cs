@@ -77,6 +77,7 @@ public class TutorialManager : MonoBehaviour
 
     public void hideTutorial()
     {
+        tutorialShowing = false;
         onHideTutorial?.Invoke();
     }
 

@@ -63,11 +63,13 @@ public class UIAudioManager : MonoBehaviour
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneUnloaded -= OnSceneUnloaded;
 
-        if(GameManager.Instance == null && registeredToGameManager)
+        if(GameManager.Instance != null && registeredToGameManager)
         {
             GameManager.Instance.OnGamePaused -= OnGamePaused;
             GameManager.Instance.OnGameOver -= OnGameOver;
         }
+        // Update subscribes again once this is enabled.
+        registeredToGameManager = false;
     }
 
     private void Update()

@@ -195,6 +195,12 @@ namespace DG.Tweening
             if (t != null && !t.killed && !t.nested) t.playing = false;
             return t;
         }
+
+        /// <summary>Stops the tween for good; it no longer advances.</summary>
+        public static void Kill(this Tween t)
+        {
+            if (t != null && !t.nested) t.Kill();
+        }
     }
 
     public static class TweenSettingsExtensions

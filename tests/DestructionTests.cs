@@ -71,9 +71,11 @@ public class DestructionTests
         Game.Run("press <Keyboard>/escape", "wait 0.1");
         Assert.False(loaded("PauseScene"));
 
+        Assert.True(TutorialManager.Instance.isTutorialShowing());
         TutorialManager.Instance.hideTutorial();
         Game.Run("wait 0.1");
         Assert.False(loaded("TutorialScene"));
+        Assert.False(TutorialManager.Instance.isTutorialShowing());
         Assert.Equal(1, Time.timeScale);
 
         Game.Load("DestructionScene", folder);

@@ -307,6 +307,10 @@ public class MonsterMakerTests
         Drop(0, 200, 300);
         StatesAre(GridState.Placed, (2, 3), (2, 4));
         Assert.Equal(0, Count(InventoryType.Melee));
+        // The piece image spans its tiles, one cell each.
+        var melee = Pieces.Single(p => p.InventoryType == InventoryType.Melee);
+        var tiles = melee.GetComponentsInChildren<Image>().Where(i => i.name == "PreviewTile(Clone)").Select(i => i.transform.position).ToArray();
+        Assert.Equal(new Vector2(tiles.Max(t => t.x) - tiles.Min(t => t.x) + 100, tiles.Max(t => t.y) - tiles.Min(t => t.y) + 100), melee.PuzzleImage.GetComponent<RectTransform>().sizeDelta);
         Game.NoExceptions();
     }
 }

@@ -305,8 +305,8 @@ namespace TalmeTec.GridSystem
 
         public virtual void removePlacedPuzzle(GameObject puzzlePrefab) // Helper function to remove the puzzle from the grid
         {
-            // Only the state is reset; _ObjectsOnGridArray and the timestamp still point at the
-            // piece after it is destroyed.
+            // The state is reset and the timestamp cleared; _ObjectsOnGridArray still points at
+            // the piece after it is destroyed.
             for (int i = 0; i < _ObjectsOnGridArray.GetLength(0); i++) // Loop through the grid object array
             {
                 for (int j = 0; j < _ObjectsOnGridArray.GetLength(1); j++) // Loop through the grid object array
@@ -315,6 +315,7 @@ namespace TalmeTec.GridSystem
                     {
                         // Reset the grid state to empty
                         SetTargetCell(i, j, GridState.Empty);
+                        ObjectTimeStampOnGridArray[i, j] = null;
                     }
                 }
             }
@@ -329,14 +330,19 @@ namespace TalmeTec.GridSystem
                     placedTime) // Helper function to remove the puzzle from the grid by timestamp
         {
             // Locked cells are skipped, so a locked cell keeps its state even when its timestamp
-            // matches. A null placedTime matches every cell that never got a UID.
+            // matches. A null placedTime matches every cell without a UID. A cleared cell's
+            // timestamp is dropped, so a later piece placed there without a UID is not cleared
+            // by the old one.
             for (int i = 0; i < ObjectTimeStampOnGridArray.GetLength(0); i++)
             {
                 for (int j = 0; j < ObjectTimeStampOnGridArray.GetLength(1); j++)
                 {
                     if (ObjectTimeStampOnGridArray[i, j] == placedTime)
                         if (GridArray[i, j] != GridState.Locked)
+                        {
                             SetTargetCell(i, j, GridState.Empty);
+                            ObjectTimeStampOnGridArray[i, j] = null;
+                        }
                 }
             }
         }

@@ -76,11 +76,13 @@ namespace TalmeTec.Inventory
             else
             {
 
-                // The starting counts are applied but not written to disk here.
-                for(int i = 0; i < startingInventory.Length; i++)
-                {
-                    _inventory[(InventoryType)i] = startingInventory[i];
-                }
+                // The starting counts, when that option is on, are applied but not written to
+                // disk here.
+                if (_setStartingInventory)
+                    for(int i = 0; i < startingInventory.Length; i++)
+                    {
+                        _inventory[(InventoryType)i] = startingInventory[i];
+                    }
                 return false;
             }
 

@@ -17,7 +17,7 @@ namespace TalmeTec.GridSystem.MainGrid
         /// An expression-bodied property, so it looks up the Counter under the popup on every
         /// access.
         /// </summary>
-        [SerializeField] private Counter _counter => _targetPopup.GetComponentInChildren<Counter>();
+        private Counter _counter => _targetPopup.GetComponentInChildren<Counter>();
         [SerializeField] private GameObject _targetPopup;
         [SerializeField] private Button ComfirmButton;
         [SerializeField] private List<Button> CancelButton;

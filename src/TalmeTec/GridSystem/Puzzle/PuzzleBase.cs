@@ -210,6 +210,13 @@ namespace TalmeTec.GridSystem.Puzzle
             _flashSequence.SetLoops(-1);
         }
 
+        private void OnDestroy()
+        {
+            // The looping flash would otherwise run on after the piece is gone.
+            // A piece destroyed before its Start has no flash yet.
+            _flashSequence?.Kill();
+        }
+
         // Update is called once per frame
         private void Update()
         {
@@ -276,12 +283,13 @@ namespace TalmeTec.GridSystem.Puzzle
         }
 
         /// <summary>
-        /// Sets the default size, anchors and scale of the puzzle based on its shape.
+        /// Sets the default size, anchors and scale of the puzzle based on its shape. The shape's
+        /// first index runs along x, as its preview tiles and the grid cells it takes do.
         /// </summary>
         public void SetDefaultAnchorPosition()
         {
             _puzzleImage.GetComponent<RectTransform>().sizeDelta =
-                new Vector2(_cellSize * _puzzleSO.cols, _cellSize * _puzzleSO.rows);
+                new Vector2(_cellSize * _puzzleSO.rows, _cellSize * _puzzleSO.cols);
 
             _rectTransform.anchorMin = new Vector2(0.5f, 0.5f);
             _rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
