@@ -79,10 +79,12 @@ namespace TalmeTec.Inventory
                 // The starting counts, when that option is on, are applied but not written to
                 // disk here.
                 if (_setStartingInventory)
+                {
                     for(int i = 0; i < startingInventory.Length; i++)
                     {
                         _inventory[(InventoryType)i] = startingInventory[i];
                     }
+                }
                 return false;
             }
 
