@@ -92,7 +92,7 @@ public class DamageSO : ScriptableObject
         if (instantComp)
         {
             // Knockback only reaches instant damage; over-time damage always applies without it.
-            instantComp.setApplyKockBack(applyKnockBack);
+            instantComp.setApplyKnockBack(applyKnockBack);
         }
 
         // init runs right after AddComponent, before the component's Start, so Start sees the

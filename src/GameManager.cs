@@ -41,7 +41,7 @@ public class GameManager : MonoBehaviour
     private bool isOver;
     private bool isWon;
 
-    // Cahced
+    // Cached
     private InputManager inputManager;
     private AIManager aiManager;
 
@@ -119,7 +119,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void speicalBuildingDestroyed(SpecialBuilding specialBuilding)
+    public void specialBuildingDestroyed(SpecialBuilding specialBuilding)
     {
         OnSpecialBuildingDestroyed?.Invoke(specialBuilding);
     }

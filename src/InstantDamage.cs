@@ -45,7 +45,7 @@ public class InstantDamage : BaseDamage
     /// <summary>
     /// Must be called before Start runs, since Start reads the flag when dealing the hit.
     /// </summary>
-    public virtual void setApplyKockBack(bool applyKnockBack)
+    public virtual void setApplyKnockBack(bool applyKnockBack)
     {
         this.applyKnockBack = applyKnockBack;
     }

@@ -24,7 +24,7 @@ public class SpecialBuilding : DefaultBuilding
     /// </summary>
     protected override void OnDestroyed()
     {
-        gameManager.speicalBuildingDestroyed(this);
+        gameManager.specialBuildingDestroyed(this);
         GameObject pickup = GameObject.Instantiate(pickupPrefab);
         pickup.transform.position = transform.position;
         pickup.transform.Translate(0, 0.8f, 0);

@@ -15,7 +15,7 @@ public class TowerBuilding : DefaultBuilding
     [SerializeField]
     private float subTime = 1;
     private float alertTimer;
-    private float subtimer;
+    private float subTimer;
 
 
     new protected void Start()
@@ -47,19 +47,19 @@ public class TowerBuilding : DefaultBuilding
         if (underAttack)
         {
             alertTimer -= Time.deltaTime;
-            subtimer -= Time.deltaTime;
+            subTimer -= Time.deltaTime;
             if (alertTimer <= 0)
             {
                 aiManager.aiEventNotify(new AITowerUnderAttackEvent(this,transform.position,true));
                 alertTimer = alertTime;
-                // Resetting subtimer here keeps a minor alert from firing right after the full
+                // Resetting subTimer here keeps a minor alert from firing right after the full
                 // one.
-                subtimer = subTime;
+                subTimer = subTime;
             }
-            else if(subtimer <= 0)
+            else if(subTimer <= 0)
             {
                 aiManager.aiEventNotify(new AITowerUnderAttackEvent(this, transform.position, false));
-                subtimer = subTime;
+                subTimer = subTime;
             }
         }
     }
@@ -74,7 +74,7 @@ public class TowerBuilding : DefaultBuilding
             {
                 aiManager.aiEventNotify(new AITowerUnderAttackEvent(this, transform.position, false));
                 alertTimer = alertTime;
-                subtimer = subTime;
+                subTimer = subTime;
             }
             underAttack = true;
             return true;

@@ -151,7 +151,7 @@ namespace TalmeTec.GridSystem
         /// </summary>
         public void OnGridElementInteractionStart(int row, int col)
         {
-            TargetUnlockable targetUnlockable = new TargetUnlockable(row, col, _progressivePointSystem.GetProgresivePoints());
+            TargetUnlockable targetUnlockable = new TargetUnlockable(row, col, _progressivePointSystem.GetProgressivePoints());
             onGridElementInteractionEvent?.Invoke(targetUnlockable);
             onGridElementInteractionUnityEvent.Invoke(targetUnlockable);
         }
@@ -162,7 +162,7 @@ namespace TalmeTec.GridSystem
         /// </summary>
         public void unlockTargetGridElement(int row, int col)
         {
-            int cost = _progressivePointSystem.GetProgresivePoints();
+            int cost = _progressivePointSystem.GetProgressivePoints();
             PointSystem.Instance.AddPoint(-cost);
             _gridSystemUI.SetTargetCell(row, col, GridState.Empty);
             _progressivePointSystem.IncrementCounter();

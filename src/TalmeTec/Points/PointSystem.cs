@@ -58,10 +58,10 @@ namespace TalmeTec.Points
                 ResetPoint();
                 SavePointData();
             }
-            onPointsChangedEventEventActive();
+            onPointsChangedEventActive();
         }
 
-        public void onPointsChangedEventEventActive()
+        public void onPointsChangedEventActive()
         {
             OnPointsChangedEvent?.Invoke(_currentPoints);
         }

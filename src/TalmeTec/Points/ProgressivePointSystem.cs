@@ -15,7 +15,7 @@ namespace TalmeTec.Points
             _currentCounter = PlayerPrefs.GetInt(_savingKey, 0);
         }
 
-        public int GetProgresivePoints()
+        public int GetProgressivePoints()
         {
             int totalPoints = progressivePointSO.GetPointsForRound(_currentCounter);
             Debug.Log("totalPoints: " + totalPoints);
@@ -29,7 +29,7 @@ namespace TalmeTec.Points
             _currentCounter ++;
             PlayerPrefs.SetInt(_savingKey, _currentCounter);
             PlayerPrefs.Save();
-            return GetProgresivePoints();
+            return GetProgressivePoints();
         }
 
         public void ResetCounter()
