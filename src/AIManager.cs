@@ -215,11 +215,11 @@ public class AIManager : MonoBehaviour
     }
 
     /** Notification from the gamemanager when a new guard should spawn around a building */
-    public void addToGuardSpawns(DefaultBuilding building, float guardRadius, int[] guardsToSpawn)
+    public void addToGuardSpawns(DefaultBuilding building, float guardRadius, int[] numToGuard)
     {
         // A second call for the same building overwrites the queued entry instead of adding to it.
         // Only the latest guard setup for that building is used.
-        this.guardsToSpawn[building] = (guardRadius, guardsToSpawn);
+        guardsToSpawn[building] = (guardRadius, numToGuard);
     }
 
     /** Used to delay spawning in initial patrollers a little to make sure destruction pool is initialized */
@@ -320,14 +320,12 @@ public class AIManager : MonoBehaviour
     /** Spawns the guards configured to spawn around a constructed special building */
     private void spawnGuardsIfQueued()
     {
-        // This tuple is named guardsToSpawn too and hides the field inside the loop. The Clear
-        // after the loop still acts on the field.
-        foreach ((DefaultBuilding building, (float guardRadius, int[] guardsToSpawn)) in guardsToSpawn)
+        foreach ((DefaultBuilding building, (float guardRadius, int[] numToGuard)) in guardsToSpawn)
         {
             // Array index i means AIAgentType i; the array may be shorter than the enum.
-            for (int type = 0; type < guardsToSpawn.Length; type++)
+            for (int type = 0; type < numToGuard.Length; type++)
             {
-                for (int i = 0; i < guardsToSpawn[type]; i++)
+                for (int i = 0; i < numToGuard[type]; i++)
                 {
                     Vector3 spawnMin = new Vector3(building.transform.position.x - guardRadius, building.transform.position.y, building.transform.position.z - guardRadius);
                     Vector3 spawnMax = new Vector3(building.transform.position.x + guardRadius, building.transform.position.y, building.transform.position.z + guardRadius);

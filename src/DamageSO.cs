@@ -80,8 +80,8 @@ public class DamageSO : ScriptableObject
         // raised to this asset's duration instead.
         if (typeof(DoTDamage).IsAssignableFrom(DamageType) && comp)
         {
-            DoTDamage dodComp = comp as DoTDamage;
-            dodComp.extendDuration(duration);
+            DoTDamage dotComp = comp as DoTDamage;
+            dotComp.extendDuration(duration);
 
             return;
         }

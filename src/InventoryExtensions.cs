@@ -20,16 +20,16 @@ public static class InventoryExtensions
     public static bool isWeaponType(this InventoryType inventoryType)
     {
         int numericValue = (int)inventoryType + 1;
-        int WeaponTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
+        int weaponTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
 
         // Valid weapon inventory values are 0 to count-2, since Default has no inventory entry.
-        return numericValue >= 1 && numericValue < WeaponTypeCount;
+        return numericValue >= 1 && numericValue < weaponTypeCount;
     }
     public static WeaponType toWeaponType(this InventoryType inventoryType)
     {
         int numericValue = (int)inventoryType + 1;
-        int InventoryTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
-        if (numericValue >= 1 && numericValue < InventoryTypeCount)
+        int weaponTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
+        if (numericValue >= 1 && numericValue < weaponTypeCount)
         {
             return (WeaponType)(numericValue);
         }
@@ -40,17 +40,17 @@ public static class InventoryExtensions
     public static bool isUpgradeType(this InventoryType inventoryType)
     {
         int numericValue = (int)inventoryType + 1;
-        int WeaponTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
-        int UpgradeTypeCount = Enum.GetValues(typeof(UpgradeType)).Length;
+        int weaponTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
+        int upgradeTypeCount = Enum.GetValues(typeof(UpgradeType)).Length;
 
-        return numericValue >= WeaponTypeCount && numericValue < WeaponTypeCount + UpgradeTypeCount;
+        return numericValue >= weaponTypeCount && numericValue < weaponTypeCount + upgradeTypeCount;
     }
     public static UpgradeType toUpgradeType(this InventoryType inventoryType)
     {
         int numericValue = (int)inventoryType + 1;
         int weaponTypeCount = Enum.GetValues(typeof(WeaponType)).Length;
-        int UpgradeTypeCount = Enum.GetValues(typeof(UpgradeType)).Length;
-        if (numericValue >= weaponTypeCount && numericValue < weaponTypeCount + UpgradeTypeCount)
+        int upgradeTypeCount = Enum.GetValues(typeof(UpgradeType)).Length;
+        if (numericValue >= weaponTypeCount && numericValue < weaponTypeCount + upgradeTypeCount)
         {
             // Inverse of the upgrade mapping: InventoryType 3 with 4 WeaponType values gives
             // UpgradeType 0.

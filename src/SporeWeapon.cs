@@ -31,12 +31,12 @@ public class SporeWeapon : MeleeWeapon
         if (Physics.Raycast(origin, Vector3.down, out hit, this.raycastDistance, this.groundLayer))
         {
             GameObject aoeDamage = Instantiate(this.aoeDamagePrefab, hit.point + this.offsetAOEDamagePrefab, Quaternion.identity);
-            SecondaryTriggerDamage std;
-            if (aoeDamage.TryGetComponent(out std))
+            SecondaryTriggerDamage triggerDamage;
+            if (aoeDamage.TryGetComponent(out triggerDamage))
             {
                 // The area effect inherits the weapon's damage asset; prefabs without the trigger
                 // component deal no damage.
-                std.damageSO = this.weaponDamageSO;
+                triggerDamage.damageSO = this.weaponDamageSO;
             }
         }
     }

@@ -101,25 +101,25 @@ public class UIAudioManager : MonoBehaviour
         }
 
         //sets the Music clip that will play
-        string audioClip = null;
+        string audioClipName = null;
         if (scene.name == "MainMenu")
         {
-            audioClip = rock1Clip.name;
+            audioClipName = rock1Clip.name;
         }
         else if (scene.name == "SettingsMenu")
         {
-            audioClip = rock1Clip.name;
+            audioClipName = rock1Clip.name;
         }
         else if (scene.name == "MonsterMakerScene")
         {
-            audioClip = rock2Clip.name;
+            audioClipName = rock2Clip.name;
         }
 
-        if(audioClip != null)
+        if(audioClipName != null)
         {
             // Clips are reloaded through the loader by the asset name of the serialized clip, not
             // played from the serialized reference itself.
-            AudioClip clip = loader.LoadAudio(audioClip);
+            AudioClip clip = loader.LoadAudio(audioClipName);
             playClip(clip);
         }
     }

@@ -30,18 +30,18 @@ namespace TalmeTec.ObjectPoolUtils
         /// </summary>
         public void CreateObjectPool()
         {
-            GameObject _objectPool = new GameObject("objectPool");
-            _objectPool.AddComponent<ObjectPool>();
+            GameObject objectPool = new GameObject("objectPool");
+            objectPool.AddComponent<ObjectPool>();
             // Falls back to this object as the parent when no targetParent is set.
             if (targetParent != null)
             {
-                _objectPool.transform.SetParent(targetParent.transform);
+                objectPool.transform.SetParent(targetParent.transform);
             }
             else
             {
-                _objectPool.transform.SetParent(transform);
+                objectPool.transform.SetParent(transform);
             }
-            _objectPoolsInstance.Add(_objectPool.GetComponent<ObjectPool>());
+            _objectPoolsInstance.Add(objectPool.GetComponent<ObjectPool>());
         }
 
         public void AddItemToPool(ObjectPool pool, string tag, int size, GameObject prefab , bool isActive = false)

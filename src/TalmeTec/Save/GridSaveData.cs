@@ -71,14 +71,13 @@ namespace TalmeTec.Save
         public GridData(int width,
             int height,
             GridState[,] gridState,
-            string[,] _ObjectIDOnGridArray,
+            string[,] objectTimeStampOnGridArray,
             List<PuzzleData> puzzleDataList)
         {
             this.width = width;
             this.height = height;
             this.gridState = gridState;
-            // The array passed as _ObjectIDOnGridArray is stored in _ObjectTimeStampOnGridArray.
-            this._ObjectTimeStampOnGridArray = _ObjectIDOnGridArray;
+            this._ObjectTimeStampOnGridArray = objectTimeStampOnGridArray;
 
             // An empty list replaces null, so SaveGridData can always append puzzles to
             // PuzzleDataList.

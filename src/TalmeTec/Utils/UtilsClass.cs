@@ -43,12 +43,10 @@ namespace TalmeTec.Utils {
                 throw new ArgumentException("Array must be of size [1, 2]");
             }
 
-            // The local named y holds array[0, 0], the x written above. So new Vector2(y, x)
-            // restores the original (x, y).
-            float y = array[0, 0];
-            float x = array[0, 1];
+            float x = array[0, 0];
+            float y = array[0, 1];
 
-            return new Vector2(y, x);
+            return new Vector2(x, y);
         }
 
     }
