@@ -57,7 +57,7 @@ public class GridSystemUI : TalmeTec.GridSystem.GridBase
         {
             if (isGridValid(x + offset.rowOffset, y + offset.colOffset))
             {
-                if ((int)(GridArray[x + offset.rowOffset, y + offset.colOffset]) == (int)(GridState.Empty) || GridArray[x + offset.rowOffset, y + offset.colOffset] == GridState.Placed)
+                if (GridArray[x + offset.rowOffset, y + offset.colOffset] == GridState.Empty || GridArray[x + offset.rowOffset, y + offset.colOffset] == GridState.Placed)
                 {
                     return true;
                 }

@@ -15,7 +15,7 @@ public static class InventoryExtensions
     {
         // Upgrades follow the weapons: with 4 WeaponType values (Default plus 3), UpgradeType 0
         // maps to InventoryType 3.
-        return (InventoryType)((int)(Enum.GetValues(typeof(WeaponType)).Length) - 1 + (int)(upgradeType));
+        return (InventoryType)(Enum.GetValues(typeof(WeaponType)).Length - 1 + (int)upgradeType);
     }
     public static bool isWeaponType(this InventoryType inventoryType)
     {

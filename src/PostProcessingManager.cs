@@ -90,7 +90,7 @@ public class PostProcessingManager : MonoBehaviour
         {
             // Item1 is current health and Item2 is maximum health; at 50 of 100 the ratio is 0.5,
             // giving an intensity of 0.25 at the default max.
-            float healthPercent = (float)health.Item1 / (float)health.Item2;
+            float healthPercent = (float)health.Item1 / health.Item2;
             var vigIntensity = Mathf.Lerp(maxVignetteIntensity, 0, healthPercent);
             vignette.intensity.Override(vigIntensity);
             // The pulse starts at or below 25 percent health by default.

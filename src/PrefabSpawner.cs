@@ -21,7 +21,7 @@ public class PrefabSpawner : MonoBehaviour
         {            
             Vector3 pos = transform.position + Random.insideUnitSphere;
             pos.z = transform.position.z;
-            var obj = (GameObject)Instantiate(prefab, pos, Quaternion.identity);
+            var obj = Instantiate(prefab, pos, Quaternion.identity);
             Destroy(obj,10);
             yield return new WaitForSeconds(1f);
         }

@@ -23,14 +23,13 @@ public class TowerBuilding : DefaultBuilding
         base.Start();
         gameManager = GameManager.Instance;
         gameManager.registerTowerBuilding(this);
-        gameManager.OnGameOver += new System.Action<bool>(onGameOver);
+        gameManager.OnGameOver += onGameOver;
         aiManager = AIManager.Instance;
     }
 
     protected override void OnDestroyed()
     {
-        // A new delegate for the same target and method still removes the earlier subscription.
-        gameManager.OnGameOver -= new System.Action<bool>(onGameOver);
+        gameManager.OnGameOver -= onGameOver;
         underAttack = false;
         aiManager.aiEventNotify(new AIEndTowerUnderAttackEvent(this));
         gameManager.towerBuildingDestroyed(this);

@@ -25,7 +25,7 @@ public class WeaponCard : MonoBehaviour
         weaponImage.sprite = PuzzlePool.Instance.GetSpriteForInventoryItem(weaponType.toInventoryType());
         // Width over height, for example 64x128 gives 0.5, so the fitter keeps the sprite's
         // proportions.
-        float aspectRatio = (float)weaponImage.sprite.rect.width / weaponImage.sprite.rect.height;
+        float aspectRatio = weaponImage.sprite.rect.width / weaponImage.sprite.rect.height;
         ratioFitter.aspectRatio = aspectRatio;
         weaponImage.gameObject.SetActive(true);
     }

@@ -279,7 +279,7 @@ namespace TalmeTec.GridSystem
             // A new instance is created at the anchor cell each call; the caller's prefab argument
             // itself is not placed.
             GameObject placedPuzzle = Object.Instantiate(puzzlePrefab,
-                GridToWorldPosition(gridPos.x, gridPos.y, 0), rotation) as GameObject;
+                GridToWorldPosition(gridPos.x, gridPos.y, 0), rotation);
 
             for (int i = 0; i < shape.GetLength(0); i++) // Loop through the shape array
             {
@@ -357,7 +357,7 @@ namespace TalmeTec.GridSystem
                 for (int j = 0; j < _cols; j++)
                 {
                     _placedObjectsArray[i, j] =
-                        Object.Instantiate(prefab, GridToWorldPosition(i, j, 0), Quaternion.identity) as GameObject;
+                        Object.Instantiate(prefab, GridToWorldPosition(i, j, 0), Quaternion.identity);
                     _placedObjectsArray[i, j].transform.SetParent(parent);
                 }
             }

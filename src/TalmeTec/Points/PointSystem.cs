@@ -48,10 +48,9 @@ namespace TalmeTec.Points
         public void LoadPointData()
         {
             var getPointResults = Save.SaveLoadManager.Instance.LoadPointData();
-            int _point = getPointResults.point;
 
             if (getPointResults.success){
-                _currentPoints = _point;
+                _currentPoints = getPointResults.point;
             } else {
                 // No file means a new player: reset to starting points, clear the round counter,
                 // and write the file so the next load succeeds.

@@ -69,7 +69,7 @@ namespace TalmeTec.GridSystem.Puzzle
             _countText.text = count.ToString();
 
             // Calculate ratio
-            float ratio = (float)sprite.rect.width / sprite.rect.height;
+            float ratio = sprite.rect.width / sprite.rect.height;
             _ratioFitter.aspectRatio = ratio;
         }
 
