@@ -103,7 +103,7 @@ public class GridSystemUI : TalmeTec.GridSystem.GridBase
                 _placedObjectsArray[i, j].transform.SetParent(parent);
                 // Reparenting under a UI parent can rescale the tile, so scale is reset to 1
                 // afterwards.
-                _placedObjectsArray[i, j].transform.localScale = new Vector3(1, 1, 1);
+                _placedObjectsArray[i, j].transform.localScale = Vector3.one;
                 if (_placedObjectsArray[i, j].TryGetComponent(out TalmeTec.GridSystem.MainGrid.GridElementInteraction gridElementInteraction))
                 {
                     gridElementInteraction.GridManager = gridManager;

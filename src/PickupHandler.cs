@@ -52,14 +52,14 @@ public class PickupHandler : MonoBehaviour
                         }
                     }
                     // Owned plus equipped copies are capped at the slot count; with 4 slots, 3 in
-                    // inventory plus 1 equipped converts the pickup into 500 points.
+                    // inventory plus 1 equipped converts the pickup into biomass points.
                     if (InventorySystem.Instance.getItemCount(item) + equip < PlayerLoadout.getMaxWeapons()){
                         InventorySystem.Instance.AddOneToInventory(item);
                     }
                     else
                     {
-                        PointSystem.Instance.AddPoint(500);
-                        Debug.Log("Already have max amount, biomass added instead: " + 500);
+                        PointSystem.Instance.AddPoint(Constants.WEAPON_DUPLICATION_BIOMASS);
+                        Debug.Log("Already have max amount, biomass added instead: " + Constants.WEAPON_DUPLICATION_BIOMASS);
                     } 
                 }
                 else

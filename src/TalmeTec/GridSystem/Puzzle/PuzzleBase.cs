@@ -293,7 +293,7 @@ namespace TalmeTec.GridSystem.Puzzle
 
             _rectTransform.anchorMin = new Vector2(0.5f, 0.5f);
             _rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
-            _rectTransform.localScale = new Vector3(1, 1, 1);
+            _rectTransform.localScale = Vector3.one;
         }
 
         /// <summary>
