@@ -92,7 +92,7 @@ namespace DG.Tweening
                 _started = true;
                 _startValue = _getter();
             }
-            float t = _duration <= 0f ? 1f : Mathf01(to / _duration);
+            float t = _duration <= 0f ? 1f : Clamp01(to / _duration);
             _setter(_startValue + (_endValue - _startValue) * t);
         }
 
@@ -101,7 +101,7 @@ namespace DG.Tweening
             if (_started) _setter(_startValue);
         }
 
-        private static float Mathf01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
+        private static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
     }
 
     public sealed class Sequence : Tween

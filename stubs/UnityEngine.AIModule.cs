@@ -26,8 +26,6 @@ namespace UnityEngine.AI
 
         public Vector3 velocity => _velocity;
 
-        /// <summary>Ground distance left to the destination; 0 with no destination.</summary>
-
         public bool SetDestination(Vector3 target)
         {
             // Projected onto the agent's ground height, as a NavMesh projects it onto the mesh.
