@@ -38,7 +38,7 @@ public class AITests
     static void FireUntil(Func<bool> done, float seconds = 15)
     {
         Game.Run("press <Mouse>/leftButton");
-        for (float t = 0; t < seconds && !done(); t += 0.02f) Program.Wait(0.02f);
+        for (float t = 0; t < seconds && !done(); t += Program.FRAME) Program.Wait(Program.FRAME);
         Game.Run("release <Mouse>/leftButton");
     }
 
@@ -77,7 +77,7 @@ public class AITests
 
         Face(-tower);
         Walk(8);
-        for (float t = 0; t < 40 && Reg(R.Wave).Count == 0; t += 0.02f) Program.Wait(0.02f);
+        for (float t = 0; t < 40 && Reg(R.Wave).Count == 0; t += Program.FRAME) Program.Wait(Program.FRAME);
         List<AIAgent> wave = Reg(R.Wave);
         Assert.Equal(new[] { AIAgentType.GruntMale, AIAgentType.GruntFemale }, wave.Select(a => a.type));
         Assert.All(wave, a =>
@@ -102,7 +102,7 @@ public class AITests
     public void GuardsStayByTheLabUntilItFalls()
     {
         Game.Load("DestructionScene", seconds: 0);
-        Program.Wait(0.02f);
+        Program.Wait(Program.FRAME);
         SpecialBuilding lab = Game.Find<SpecialBuilding>();
         List<AIAgent> guards = Reg(R.Guard);
         Assert.Equal(new[] { AIAgentType.GruntMale, AIAgentType.SoldierMale }, guards.Select(a => a.type));
@@ -178,7 +178,7 @@ public class AITests
     [Fact]
     public void GruntsDrawEitherWeaponAndSoldiersKeepTheirs()
     {
-        HashSet<AIWeaponType> grunt = new HashSet<AIWeaponType>();
+        HashSet<AIWeaponType> gruntWeapons = new HashSet<AIWeaponType>();
         for (int seed = 1; seed <= 3; seed++)
         {
             Game.Load("DestructionScene", seconds: 0);
@@ -188,11 +188,11 @@ public class AITests
             {
                 Assert.Equal(a.weapon.ToString(), a.heldWeapon.weaponType.name());
                 Assert.Equal("Enemy" + a.weapon + "(Clone)", a.heldWeapon.name);
-                if (a.type.getUnitType() == AIAgentUnitType.Grunt) grunt.Add(a.weapon);
+                if (a.type.getUnitType() == AIAgentUnitType.Grunt) gruntWeapons.Add(a.weapon);
                 else Assert.Equal(AIWeaponType.Launcher, a.weapon);
             }
         }
-        Assert.Equal(2, grunt.Count);
+        Assert.Equal(2, gruntWeapons.Count);
         Game.NoExceptions();
     }
     [Fact]

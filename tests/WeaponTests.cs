@@ -226,8 +226,8 @@ public class WeaponTests
         pool.returnWeapon(new WeaponTypeUnion(WeaponType.Raycast), rifle);
         Assert.False(rifle.activeSelf);
         Assert.Same(objects.transform, rifle.transform.parent);
-        var soldiers = Enumerable.Range(0, 4).Select(_ => pool.spawnAIAgent(AIAgentType.SoldierFemale, hand, Vector3.one, Quaternion.identity) != null);
-        Assert.Equal(new[] { true, true, true, false }, soldiers);
+        var spawned = Enumerable.Range(0, 4).Select(_ => pool.spawnAIAgent(AIAgentType.SoldierFemale, hand, Vector3.one, Quaternion.identity) != null);
+        Assert.Equal(new[] { true, true, true, false }, spawned);
     }
 
     [Fact]
@@ -316,6 +316,6 @@ public class WeaponTests
         InventorySystem.Instance.AddToInventory(InventoryType.Raycast, 3);
         Drop(Game.Find<BaseBuilding>().pickupPrefab, Game.Find<SpecialBuilding>().pickupSO, 20).PickedUpFunction();
         Assert.Equal(3, InventorySystem.Instance.getItemCount(InventoryType.Raycast));
-        Assert.True(PointSystem.Instance.CheckIsSufficientPoint(500));
+        Assert.True(PointSystem.Instance.CheckIsSufficientPoint(Constants.WEAPON_DUPLICATION_BIOMASS));
     }
 }
